@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace excelapp
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,543 @@
+using System;
+using System.IO;
+using System.Windows;
+using System.Linq;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Threading;
+using System.Text;
+using System.Dynamic;
+using MahApps.Metro.Controls;
+using MahApps.Metro.Controls.Dialogs;
+using System.Threading;
+using System.Diagnostics;
+using Microsoft.Win32;
+using Excel = Microsoft.Office.Interop.Excel;
+using System.Timers;
+using Ookii.Dialogs.Wpf;
+
+namespace excelapp
+{
+    public partial class MainWindow : MetroWindow
+    {
+        private struct Additional_Data {
+            public string CardID;
+            public string WorkerID;
+            public string DorlatroID;
+            public string Category;
+        }
+
+        private struct Csv_Data
+        {
+            public string commandID;
+            public string workerID;
+            public string ID;
+            public string IDDorlatro;
+            public string Date;
+            public DateTime TrueDate;
+            public DateTime TrueFullDate;
+            public int Category;
+            public decimal RealMoney;
+            public decimal Pay;
+            public decimal Withdraw;
+            public decimal FakeMoney;
+            public decimal Reload;
+        }
+
+        private struct ListItem
+        {
+            public string itemworkerID { get; set; }
+            public string itemID { get; set; }
+            public string itemIDDorlatro { get; set; }
+            public string itemCategory { get; set; }
+            public string itemDate { get; set; }
+            public string itemPay { get; set; }
+            public string itemPayOverLimit { get; set; }
+            public string itemWithdraw { get; set; }
+            public string itemReload { get; set; }
+        }
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            License lic = new License();
+            try
+            {
+                lic.ShowDialog();
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            try
+            {
+                using (var file = new System.IO.FileStream(Environment.CurrentDirectory + @"\File.txt", FileMode.Open))
+                using (var reader = new StreamReader(file, System.Text.Encoding.ASCII))
+                {
+                    Title = reader.ReadLine();
+                    Title = "Filtr Audit Dorlatro - Licencja " + System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(reader.ReadLine()));
+                }
+            }
+            catch (System.FormatException)
+            {
+                var result = MessageBox.Show("Plik licencyjny uszkodzony!", "Uwaga", MessageBoxButton.OK);
+                File.Delete(Environment.CurrentDirectory + @"\File.txt");
+                Close();
+            }
+
+            var blinking = new System.Timers.Timer();
+            blinking.Interval = 500;
+            blinking.Elapsed += Blink;
+            blinking.Start();
+            numberformat = new NumberFormatInfo();
+            numberformat.NumberDecimalSeparator = ",";
+        }
+
+        void Blink(object sender, EventArgs e)
+        {
+            blink_flag = !blink_flag;
+            AuditName.BeginInvoke(() => {
+            if (AuditName.Text != "" && AuditName.Text != "Nazwa")
+                blink_flag = true;
+            if (blink_flag)
+                AuditName.Background = Brushes.White;
+            else
+                AuditName.Background = Brushes.Orange;
+            }, DispatcherPriority.Background  );
+        }
+
+        private List<string> all_codes_list = new List<string>();
+        private List<Additional_Data> additional_data_list = new List<Additional_Data>();
+        private List<Csv_Data> all_data_List = new List<Csv_Data>();
+        OpenFileDialog openFileDialog1;
+        NumberFormatInfo numberformat;
+        private bool blink_flag = true;
+        private Stopwatch stopwatch = new Stopwatch();
+        
+        private void ChooseFileButton(object sender, RoutedEventArgs e)
+        {
+            openFileDialog1 = new OpenFileDialog();
+            openFileDialog1.Filter = "Comma-separated values (.csv)|*.csv|All Files (*.*)|*.*";
+            openFileDialog1.FilterIndex = 1;
+            openFileDialog1.Multiselect = false;
+            openFileDialog1.ShowDialog();
+            bool flag = false;
+            AuditName.Text = "Nazwa";
+            CardID.Text = "Kod karty";
+            ExcelList.Items.Clear();
+            all_data_List.Clear();
+
+            DateToPicker.Text = "";
+            DateFromPicker.Text = "";
+            SumPay.Text = "0";
+            SumWithdraw.Text = "0";
+            SumReload.Text = "0";
+            decimal sum_pay = 0;
+            decimal sum_withdraw = 0;
+            decimal sum_reload = 0;
+
+            try
+            {
+                using (StreamReader file = new StreamReader(openFileDialog1.FileName))
+                {
+                    while (!file.EndOfStream)
+                    {
+                        string line = file.ReadLine();
+                        List<string> row = line.Split(';').ToList();
+                        if (flag)
+                        {
+                            all_codes_list.Add(row[0].ToString());
+                            Csv_Data item = default(Csv_Data);
+                            item.ID = row[0].ToString();
+                            item.IDDorlatro = "";
+                            item.Date = row[2].ToString();
+                            item.TrueDate = new DateTime(Int32.Parse(row[2].ToCharArray()[6].ToString() + row[2].ToCharArray()[7].ToString() + row[2].ToCharArray()[8].ToString() + row[2].ToCharArray()[9].ToString()), Int32.Parse(row[2].ToCharArray()[3].ToString() + row[2].ToCharArray()[4].ToString()), Int32.Parse(row[2].ToCharArray()[0].ToString() + row[2].ToCharArray()[1].ToString()));
+                            item.TrueFullDate = new DateTime(Int32.Parse(row[2].ToCharArray()[6].ToString() + row[2].ToCharArray()[7].ToString() + row[2].ToCharArray()[8].ToString() + row[2].ToCharArray()[9].ToString()), Int32.Parse(row[2].ToCharArray()[3].ToString() + row[2].ToCharArray()[4].ToString()), Int32.Parse(row[2].ToCharArray()[0].ToString() + row[2].ToCharArray()[1].ToString()), Int32.Parse(row[2].ToCharArray()[11].ToString() + row[2].ToCharArray()[12].ToString()), Int32.Parse(row[2].ToCharArray()[14].ToString() + row[2].ToCharArray()[15].ToString()),0);
+                            item.Category = Convert.ToInt16(row[1]);
+                            item.commandID = row[4].ToString();
+                            string helper = "";
+                            bool helper2 = false;
+
+                            for (int i = 0; i < row[6].Length; i++)
+                            {
+                                if (row[6][i] != '0')
+                                    helper2 = true;
+                                if (helper2)
+                                {
+                                    if (row[6][i] == '.')
+                                        helper += ",";
+                                    else
+                                        helper += row[6][i];
+                                }
+                            }
+                            if (helper.ToCharArray()[0] == ',')
+                                helper = "0" + helper;
+
+                            decimal pay = decimal.Parse(helper, numberformat);
+                            item.Pay = pay;
+                            sum_pay += pay;
+
+                            helper = "";
+                            helper2 = false;
+
+                            for (int i = 0; i < row[5].Length; i++)
+                            {
+                                if (row[5][i] != '0')
+                                    helper2 = true;
+                                if (helper2)
+                                {
+                                    if (row[5][i] == '.')
+                                        helper += ",";
+                                    else
+                                        helper += row[5][i];
+                                }
+                            }
+                            if (helper.ToCharArray()[0] == ',')
+                                helper = "0" + helper;
+
+                            pay = decimal.Parse(helper, numberformat);
+                            item.RealMoney = pay;
+
+                            helper = "";
+                            helper2 = false;
+
+                            for (int i = 0; i < row[7].Length; i++)
+                            {
+                                if (row[7][i] != '0')
+                                    helper2 = true;
+                                if (helper2)
+                                {
+                                    if (row[7][i] == '.')
+                                        helper += ",";
+                                    else
+                                        helper += row[7][i];
+                                }
+                            }
+                            if (helper.ToCharArray()[0] == ',')
+                                helper = "0" + helper;
+
+                            decimal withdraw = decimal.Parse(helper, numberformat);
+                            item.Withdraw = withdraw;
+                            sum_withdraw += withdraw;
+
+                            helper = "";
+                            helper2 = false;
+
+                            for (int i = 0; i < row[9].Length; i++)
+                            {
+                                if (row[9][i] != '0')
+                                    helper2 = true;
+                                if (helper2)
+                                {
+                                    if (row[9][i] == '.')
+                                        helper += ",";
+                                    else
+                                        helper += row[9][i];
+                                }
+                            }
+                            if (helper.ToCharArray()[0] == ',')
+                                helper = "0" + helper;
+
+                            pay = decimal.Parse(helper, numberformat);
+                            item.FakeMoney = pay;
+
+                            helper = "";
+                            helper2 = false;
+
+                            for (int i = 0; i < row[22].Length; i++)
+                            {
+                                if (row[22][i] != '0')
+                                    helper2 = true;
+                                if (helper2)
+                                {
+                                    if (row[22][i] == '.')
+                                        helper += ",";
+                                    else
+                                        helper += row[22][i];
+                                }
+                            }
+                            if (helper.ToCharArray()[0] == ',')
+                                helper = "0" + helper;
+
+                            decimal reload = decimal.Parse(helper, numberformat);
+                            item.Reload = reload;
+                            sum_reload += reload;
+
+                            all_data_List.Add(item);
+                            }
+                        else
+                            flag = true;
+                        }
+                    all_data_List = all_data_List.OrderBy(o => o.TrueFullDate).ToList();
+                    SearchButton(null, null);
+                }
+            }
+            catch (IOException)
+            {
+                this.ShowMessageAsync("Plik w użyciu.", "Zamknij, proszę, wybrany plik");
+            }
+            catch (ArgumentException)
+            {
+
+            }
+        }
+
+        private void SearchButton(object sender, RoutedEventArgs e)
+        {
+            decimal SumOK = 0;
+            decimal sum_withdraw = 0;
+            decimal sum_pay_over_limit = 0;
+            decimal sum_reload = 0;
+            ExcelList.Items.Clear();
+            SumPay.Text = "0";
+            SumWithdraw.Text = "0";
+            SumReload.Text = "0";
+            List<DateTime> all_moths = new List<DateTime>();
+            try
+            {
+                for (int i = 0; i < all_data_List.Count; i++)
+                {
+                    DateTime? Date = new DateTime(1970, 1, 1);
+                    Date = all_data_List[i].TrueDate;
+                    bool tima = DateFromPicker.SelectedDate == null && DateToPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1) && Date < DateToPicker.SelectedDate.Value.AddDays(1);
+                    if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && tima && !all_moths.Contains(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1)))
+                        all_moths.Add(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
+                }
+
+                all_moths.Sort();
+                List<String> temporary_distinct_ids = all_codes_list.Distinct().ToList();
+                List<decimal> pay_limit = new List<decimal>();
+                for (int i = 0; i < temporary_distinct_ids.Count; i++)
+                {
+                    pay_limit.Add(0);
+                }
+                decimal[,] lista = new decimal[temporary_distinct_ids.Count, all_moths.Count];
+                Array.Clear(lista, 0, lista.Length);
+
+                for (int i = 0; i < all_data_List.Count; i++)
+                {
+                    if (all_data_List[i].ID == ServiceCard.Text)
+                        continue;
+                    DateTime? Date = new DateTime(1970, 1, 1);
+                    Date = all_data_List[i].TrueDate;
+                    bool tima = DateFromPicker.SelectedDate == null && DateToPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1) && Date < DateToPicker.SelectedDate.Value.AddDays(1);
+                    if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && tima)
+                    {
+                        var id_index = temporary_distinct_ids.IndexOf(all_data_List[i].ID);
+                        var date_index = all_moths.IndexOf(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
+                        lista[id_index, date_index] += all_data_List[i].Pay;
+                        if (all_data_List[i].commandID == "10" || all_data_List[i].commandID == "11")
+                        {
+                            ExcelList.Items.Add(new ListItem {
+                                itemworkerID = all_data_List[i].workerID,
+                                itemID = all_data_List[i].ID,
+                                itemIDDorlatro = all_data_List[i].IDDorlatro,
+                                itemCategory = all_data_List[i].Category.ToString(),
+                                itemDate = all_data_List[i].Date,
+                                itemPayOverLimit = "0,00",
+                                itemPay = "0,00",
+                                itemWithdraw = all_data_List[i].Withdraw.ToString(),
+                                itemReload = all_data_List[i].Reload.ToString()
+                            });
+                        }
+                        else if (all_data_List[i].FakeMoney == 0)
+                        {
+                                if (all_data_List[i].Pay-pay_limit[id_index] < 0)
+                                {
+                                    ExcelList.Items.Add(new ListItem
+                                    {
+                                        itemworkerID = all_data_List[i].workerID,
+                                        itemID = all_data_List[i].ID,
+                                        itemIDDorlatro = all_data_List[i].IDDorlatro,
+                                        itemCategory = all_data_List[i].Category.ToString(),
+                                        itemDate = all_data_List[i].Date,
+                                        itemPayOverLimit = "0,00",
+                                        itemPay = all_data_List[i].Pay.ToString(),
+                                        itemWithdraw = all_data_List[i].Withdraw.ToString(),
+                                        itemReload = all_data_List[i].Reload.ToString()
+                                    });
+                                SumOK += all_data_List[i].Pay;
+                                }
+                                else
+                                {
+                                    ExcelList.Items.Add(new ListItem
+                                    {
+                                        itemworkerID = all_data_List[i].workerID,
+                                        itemID = all_data_List[i].ID,
+                                        itemIDDorlatro = all_data_List[i].IDDorlatro,
+                                        itemCategory = all_data_List[i].Category.ToString(),
+                                        itemDate = all_data_List[i].Date,
+                                        itemPayOverLimit = (all_data_List[i].Pay-pay_limit[id_index]).ToString(),
+                                        itemPay = pay_limit[id_index].ToString(),
+                                        itemWithdraw = all_data_List[i].Withdraw.ToString(),
+                                        itemReload = all_data_List[i].Reload.ToString()
+                                    });
+                                SumOK += pay_limit[id_index];
+                                sum_pay_over_limit += all_data_List[i].Pay-pay_limit[id_index];
+                                }
+                        }
+                        else
+                        {
+                                ExcelList.Items.Add(new ListItem
+                                {
+                                    itemworkerID = all_data_List[i].workerID,
+                                    itemID = all_data_List[i].ID,
+                                    itemIDDorlatro = all_data_List[i].IDDorlatro,
+                                    itemCategory = all_data_List[i].Category.ToString(),
+                                    itemDate = all_data_List[i].Date,
+                                    itemPay = all_data_List[i].Pay.ToString(),
+                                    itemPayOverLimit = "0,00",
+                                    itemWithdraw = all_data_List[i].Withdraw.ToString(),
+                                    itemReload = all_data_List[i].Reload.ToString()
+                                });
+                            SumOK += all_data_List[i].Pay;
+                        }
+                        pay_limit[id_index] = all_data_List[i].FakeMoney;
+                        sum_withdraw += all_data_List[i].Withdraw;
+                        sum_reload += all_data_List[i].Reload;
+                    }
+                }
+                SumPay.Text = SumOK.ToString();
+                SumPayOverLimit.Text = sum_pay_over_limit.ToString();
+                SumWithdraw.Text = sum_withdraw.ToString();
+                SumReload.Text = sum_reload.ToString();
+            }
+            catch (IOException)
+            {
+                this.ShowMessageAsync("Plik w użyciu.", "Zamknij, proszę, wybrany plik");
+            }
+            catch (NullReferenceException)
+            {
+                this.ShowMessageAsync("Brak danych.", "Załaduj plik z audytem");
+            }
+            catch (ArgumentException)
+            {
+                this.ShowMessageAsync("Brak danych.", "Załaduj plik z audytem");
+            }
+        }
+
+        private void ResetButton(object sender, RoutedEventArgs e)
+        {
+            CardID.Text = "Kod karty";
+            AuditName.Text = "Nazwa";
+            ExcelList.Items.Clear();
+            DateToPicker.Text = "";
+            DateFromPicker.Text = "";
+            SumPay.Text = "0";
+            SumWithdraw.Text = "0";
+            SumReload.Text = "0";
+            try
+            {
+                SearchButton(null, null);
+            }
+            catch (IOException)
+            {
+                this.ShowMessageAsync("Plik w użyciu.", "Zamknij, proszę, wybrany plik");
+            }
+            catch (NullReferenceException)
+            {
+                this.ShowMessageAsync("Brak danych.", "Załaduj plik z audytem");
+            }
+            catch (ArgumentException)
+            {
+                this.ShowMessageAsync("Brak danych.", "Załaduj plik z audytem");
+            }
+        }
+
+        private void ExcelList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if ((ExcelList.SelectedItem as ListItem?).HasValue)
+            {
+                string a = (ExcelList.SelectedItem as ListItem?).Value.itemID.ToString();
+                if (a != "CARD  ")
+                    CardID.Text = a;
+            }
+        }
+
+        private void InterpreterButton(object sender, RoutedEventArgs e)
+        {
+            Interpreter interpreter = new Interpreter();
+            interpreter.ShowDialog();
+        }
+
+        public void TextBox_GotFocus(object sender, RoutedEventArgs e)
+        {
+            TextBox txtbox = (TextBox)sender;
+            txtbox.Text = string.Empty;
+        }
+
+        private void DateLastMonthClick(object sender, RoutedEventArgs e)
+        {
+            DateTime today = System.DateTime.Today;
+            DateTime firstDayOfTheMonth = new DateTime();
+            today = today.AddMonths(-1);
+            firstDayOfTheMonth = today;
+            while (firstDayOfTheMonth.Month == today.Month)
+            {
+                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+            }
+            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+            DateFromPicker.SelectedDate = firstDayOfTheMonth;
+            while (firstDayOfTheMonth.Month == today.Month)
+            {
+                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+            }
+            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+            DateToPicker.SelectedDate = firstDayOfTheMonth;
+        }
+
+        private void DateThisMonthClick(object sender, RoutedEventArgs e)
+        {
+            DateTime today = System.DateTime.Today;
+            DateTime firstDayOfTheMonth = new DateTime();
+            firstDayOfTheMonth = today;
+            while (firstDayOfTheMonth.Month == today.Month)
+            {
+                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+            }
+            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+            DateFromPicker.SelectedDate = firstDayOfTheMonth;
+            firstDayOfTheMonth = today;
+            while (firstDayOfTheMonth.Month == today.Month)
+            {
+                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+            }
+            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+            DateToPicker.SelectedDate = firstDayOfTheMonth;
+        }
+
+        private void DateThisYearClick(object sender, RoutedEventArgs e)
+        {
+            DateTime today = System.DateTime.Today;
+            DateTime firstDayOfTheMonth = new DateTime();
+            firstDayOfTheMonth = today;
+            while (firstDayOfTheMonth.Year == today.Year)
+            {
+                firstDayOfTheMonth = firstDayOfTheMonth.AddMonths(-1);
+            }
+            firstDayOfTheMonth = firstDayOfTheMonth.AddMonths(1);
+            today = firstDayOfTheMonth;
+            while (firstDayOfTheMonth.Month == today.Month)
+            {
+                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+            }
+            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+            DateFromPicker.SelectedDate = firstDayOfTheMonth;
+            today = today.AddMonths(11);
+            firstDayOfTheMonth = today;
+            while (firstDayOfTheMonth.Month == today.Month)
+            {
+                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+            }
+            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+            DateToPicker.SelectedDate = firstDayOfTheMonth;
+        }
+        private void Backup_Button(object sender, RoutedEventArgs e)
+        {
+            Backup backup = new Backup();
+            backup.ShowDialog();
+        }
+
+    }
+}
