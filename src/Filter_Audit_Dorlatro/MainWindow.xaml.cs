@@ -14,7 +14,6 @@ using MahApps.Metro.Controls.Dialogs;
 using System.Threading;
 using System.Diagnostics;
 using Microsoft.Win32;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Timers;
 using Ookii.Dialogs.Wpf;
 
