@@ -42,34 +42,45 @@ namespace Google.Apis.Sheets.v4
                 return new AppendRequest(spreadsheetId, range);
             }
 
-            public class GetRequest
+            public abstract class Request
             {
                 private readonly string spreadsheetId, range;
 
-                public GetRequest(string spreadsheetId, string range)
+                protected Request(string spreadsheetId, string range)
                 {
                     this.spreadsheetId = spreadsheetId;
                     this.range = range;
                 }
 
-                public ValueRange Execute()
+                protected GoogleApiException Refusal()
                 {
-                    throw Refusal(spreadsheetId, range);
+                    return new GoogleApiException("sheets", "The licence spreadsheet " + spreadsheetId + " refused the request for " + range + ".")
+                    {
+                        HttpStatusCode = System.Net.HttpStatusCode.Forbidden
+                    };
                 }
             }
 
-            public class AppendRequest
+            public class GetRequest : Request
+            {
+                public GetRequest(string spreadsheetId, string range) : base(spreadsheetId, range)
+                {
+                }
+
+                public ValueRange Execute()
+                {
+                    throw Refusal();
+                }
+            }
+
+            public class AppendRequest : Request
             {
                 public enum ValueInputOptionEnum { RAW }
 
                 public enum InsertDataOptionEnum { OVERWRITE }
 
-                private readonly string spreadsheetId, range;
-
-                public AppendRequest(string spreadsheetId, string range)
+                public AppendRequest(string spreadsheetId, string range) : base(spreadsheetId, range)
                 {
-                    this.spreadsheetId = spreadsheetId;
-                    this.range = range;
                 }
 
                 public ValueInputOptionEnum? ValueInputOption { get; set; }
@@ -78,16 +89,8 @@ namespace Google.Apis.Sheets.v4
 
                 public AppendValuesResponse Execute()
                 {
-                    throw Refusal(spreadsheetId, range);
+                    throw Refusal();
                 }
-            }
-
-            private static GoogleApiException Refusal(string spreadsheetId, string range)
-            {
-                return new GoogleApiException("sheets", "The licence spreadsheet " + spreadsheetId + " refused the request for " + range + ".")
-                {
-                    HttpStatusCode = System.Net.HttpStatusCode.Forbidden
-                };
             }
         }
     }
