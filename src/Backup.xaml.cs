@@ -8,6 +8,7 @@ using System.Resources;
 using Ookii.Dialogs.Wpf;
 using System.Net;
 using System.IO;
+using System.Configuration;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 
@@ -27,7 +28,7 @@ namespace excelapp
             try
             {
                 FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://backup.example/Dorlatro_Backup/");
-                request.Credentials = new NetworkCredential("FTP_USER", "FTP_PASSWORD");
+                request.Credentials = new NetworkCredential(ConfigurationManager.AppSettings["FtpUser"], ConfigurationManager.AppSettings["FtpPassword"]);
                 request.Method = System.Net.WebRequestMethods.Ftp.ListDirectory;
                 FtpWebResponse response = (FtpWebResponse)request.GetResponse();
                 StreamReader streamReader = new StreamReader(response.GetResponseStream());
@@ -140,7 +141,7 @@ namespace excelapp
                     catch (System.UnauthorizedAccessException)
                     {
                         MessageBoxResult result = System.Windows.MessageBox.Show("Błędna ścieżka dostępu do pliku.", "Niepowodzenie", MessageBoxButton.OK);
-
+                        return;
                     }
 
                     //File sending
@@ -159,7 +160,7 @@ namespace excelapp
                             //Using default FTP
                             if (Default_Server.IsChecked == true && Operator_Code.SelectedItem != null && Client.SelectedItem != null)
                             {
-                                client.Credentials = new NetworkCredential("FTP_USER", "FTP_PASSWORD");
+                                client.Credentials = new NetworkCredential(ConfigurationManager.AppSettings["FtpUser"], ConfigurationManager.AppSettings["FtpPassword"]);
                                 client.UploadFile("ftp://backup.example/Dorlatro_Backup/" + Operator_Code.SelectedItem.ToString() + "/" + Client.SelectedItem.ToString() + "/" + filename, WebRequestMethods.Ftp.UploadFile, filezip);
                                 results[0] = true;
                             }
@@ -169,26 +170,24 @@ namespace excelapp
                         if (Send_Email.IsChecked == true && Email.Text != "")
                         {
 
-                            System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage();
-                            System.Net.Mail.SmtpClient SmtpServer = new System.Net.Mail.SmtpClient("smtp.gmail.com");
+                            using (System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage())
+                            using (System.Net.Mail.SmtpClient SmtpServer = new System.Net.Mail.SmtpClient("smtp.gmail.com"))
+                            {
+                                mail.From = new System.Net.Mail.MailAddress("backup@mail.example");
+                                mail.To.Add(Email.Text);
+                                mail.Subject = "Dorlatro Backup";
+                                mail.Body = "E-mail wygenerowano automatycznie, nie odpowiadaj na niego.";
 
-                            mail.From = new System.Net.Mail.MailAddress("backup@mail.example");
-                            mail.To.Add(Email.Text);
-                            mail.Subject = "Dorlatro Backup";
-                            mail.Body = "E-mail wygenerowano automatycznie, nie odpowiadaj na niego.";
+                                System.Net.Mail.Attachment attachment;
+                                attachment = new System.Net.Mail.Attachment(filezip);
+                                mail.Attachments.Add(attachment);
 
-                            System.Net.Mail.Attachment attachment;
-                            attachment = new System.Net.Mail.Attachment(filezip);
-                            mail.Attachments.Add(attachment);
+                                SmtpServer.Port = 587;
+                                SmtpServer.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["SmtpUser"], ConfigurationManager.AppSettings["SmtpPassword"]);
+                                SmtpServer.EnableSsl = true;
 
-                            SmtpServer.Port = 587;
-                            SmtpServer.Credentials = new System.Net.NetworkCredential("SMTP_USER", "SMTP_PASSWORD");
-                            SmtpServer.EnableSsl = true;
-
-                            SmtpServer.Send(mail);
-
-                            mail.Dispose();
-                            SmtpServer.Dispose();
+                                SmtpServer.Send(mail);
+                            }
 
                             results[2] = true;
                         }
@@ -220,7 +219,7 @@ namespace excelapp
                             list += "\n -e-mail";
                         MessageBoxResult result = System.Windows.MessageBox.Show("Nie udało się wykonać:" + list, "Niepowodzenie", MessageBoxButton.OK);
                     }
-                    catch(FormatException e2)//invalid email format
+                    catch(Exception e2) when (e2 is FormatException || e2 is System.Net.Mail.SmtpException)//invalid email format or SMTP error
                     {
                         string list = "";
                         if (results[0] != conditions[0])
@@ -252,7 +251,7 @@ namespace excelapp
             if (Default_Pass.Text == TargetCode.ToString())
             {
                 FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://backup.example/Dorlatro_Backup/" + Operator_Code.SelectedItem.ToString() + "/");
-                request.Credentials = new NetworkCredential("FTP_USER", "FTP_PASSWORD");
+                request.Credentials = new NetworkCredential(ConfigurationManager.AppSettings["FtpUser"], ConfigurationManager.AppSettings["FtpPassword"]);
                 try
                 {
                     request.Method = System.Net.WebRequestMethods.Ftp.ListDirectory;

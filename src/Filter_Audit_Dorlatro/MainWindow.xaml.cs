@@ -170,7 +170,7 @@ namespace excelapp
                                         helper += row[6][i];
                                 }
                             }
-                            if (helper.ToCharArray()[0] == ',')
+                            if (helper == "" || helper.ToCharArray()[0] == ',')
                                 helper = "0" + helper;
 
                             decimal pay = decimal.Parse(helper, numberformat);
@@ -192,7 +192,7 @@ namespace excelapp
                                         helper += row[5][i];
                                 }
                             }
-                            if (helper.ToCharArray()[0] == ',')
+                            if (helper == "" || helper.ToCharArray()[0] == ',')
                                 helper = "0" + helper;
 
                             pay = decimal.Parse(helper, numberformat);
@@ -213,7 +213,7 @@ namespace excelapp
                                         helper += row[7][i];
                                 }
                             }
-                            if (helper.ToCharArray()[0] == ',')
+                            if (helper == "" || helper.ToCharArray()[0] == ',')
                                 helper = "0" + helper;
 
                             decimal withdraw = decimal.Parse(helper, numberformat);
@@ -235,7 +235,7 @@ namespace excelapp
                                         helper += row[9][i];
                                 }
                             }
-                            if (helper.ToCharArray()[0] == ',')
+                            if (helper == "" || helper.ToCharArray()[0] == ',')
                                 helper = "0" + helper;
 
                             pay = decimal.Parse(helper, numberformat);
@@ -256,7 +256,7 @@ namespace excelapp
                                         helper += row[22][i];
                                 }
                             }
-                            if (helper.ToCharArray()[0] == ',')
+                            if (helper == "" || helper.ToCharArray()[0] == ',')
                                 helper = "0" + helper;
 
                             decimal reload = decimal.Parse(helper, numberformat);
@@ -275,6 +275,11 @@ namespace excelapp
             catch (IOException)
             {
                 this.ShowMessageAsync("Plik w użyciu.", "Zamknij, proszę, wybrany plik");
+            }
+            catch (ArgumentOutOfRangeException) //row with too few columns
+            {
+                all_data_List.Clear();
+                this.ShowMessageAsync("Błędny plik.", "Wiersz pliku ma za mało kolumn");
             }
             catch (ArgumentException)
             {
@@ -299,7 +304,7 @@ namespace excelapp
                 {
                     DateTime? Date = new DateTime(1970, 1, 1);
                     Date = all_data_List[i].TrueDate;
-                    bool tima = DateFromPicker.SelectedDate == null && DateToPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1) && Date < DateToPicker.SelectedDate.Value.AddDays(1);
+                    bool tima = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
                     if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && tima && !all_moths.Contains(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1)))
                         all_moths.Add(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
                 }
@@ -320,7 +325,7 @@ namespace excelapp
                         continue;
                     DateTime? Date = new DateTime(1970, 1, 1);
                     Date = all_data_List[i].TrueDate;
-                    bool tima = DateFromPicker.SelectedDate == null && DateToPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1) && Date < DateToPicker.SelectedDate.Value.AddDays(1);
+                    bool tima = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
                     if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && tima)
                     {
                         var id_index = temporary_distinct_ids.IndexOf(all_data_List[i].ID);
