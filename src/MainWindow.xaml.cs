@@ -109,19 +109,19 @@ namespace excelapp
         private List<string> all_codes_list = new List<string>();
         private List<Additional_Data> additional_data_list = new List<Additional_Data>();
         private List<Csv_Data> all_data_List = new List<Csv_Data>();
-        OpenFileDialog openFileDialog1;
+        OpenFileDialog openFileDialog;
         NumberFormatInfo numberformat;
         private bool blink_flag = true;
         private Stopwatch stopwatch = new Stopwatch();
         
         private void ChooseFileButton(object sender, RoutedEventArgs e)
         {
-            openFileDialog1 = new OpenFileDialog();
-            openFileDialog1.Filter = "Comma-separated values (.csv)|*.csv|All Files (*.*)|*.*";
-            openFileDialog1.FilterIndex = 1;
-            openFileDialog1.Multiselect = false;
-            openFileDialog1.ShowDialog();
-            bool flag = false;
+            openFileDialog = new OpenFileDialog();
+            openFileDialog.Filter = "Comma-separated values (.csv)|*.csv|All Files (*.*)|*.*";
+            openFileDialog.FilterIndex = 1;
+            openFileDialog.Multiselect = false;
+            openFileDialog.ShowDialog();
+            bool header_read = false;
             AuditName.Text = "Nazwa";
             CardID.Text = "Kod karty";
             ExcelList.Items.Clear();
@@ -138,13 +138,13 @@ namespace excelapp
 
             try
             {
-                using (StreamReader file = new StreamReader(openFileDialog1.FileName))
+                using (StreamReader file = new StreamReader(openFileDialog.FileName))
                 {
                     while (!file.EndOfStream)
                     {
                         string line = file.ReadLine();
                         List<string> row = line.Split(';').ToList();
-                        if (flag)
+                        if (header_read)
                         {
                             all_codes_list.Add(row[0].ToString());
                             Csv_Data item = default(Csv_Data);
@@ -155,118 +155,118 @@ namespace excelapp
                             item.TrueFullDate = new DateTime(Int32.Parse(row[2].ToCharArray()[6].ToString() + row[2].ToCharArray()[7].ToString() + row[2].ToCharArray()[8].ToString() + row[2].ToCharArray()[9].ToString()), Int32.Parse(row[2].ToCharArray()[3].ToString() + row[2].ToCharArray()[4].ToString()), Int32.Parse(row[2].ToCharArray()[0].ToString() + row[2].ToCharArray()[1].ToString()), Int32.Parse(row[2].ToCharArray()[11].ToString() + row[2].ToCharArray()[12].ToString()), Int32.Parse(row[2].ToCharArray()[14].ToString() + row[2].ToCharArray()[15].ToString()),0);
                             item.Category = Convert.ToInt16(row[1]);
                             item.commandID = row[4].ToString();
-                            string helper = "";
-                            bool helper2 = false;
+                            string amount_text = "";
+                            bool past_leading_zeros = false;
 
                             for (int i = 0; i < row[6].Length; i++)
                             {
                                 if (row[6][i] != '0')
-                                    helper2 = true;
-                                if (helper2)
+                                    past_leading_zeros = true;
+                                if (past_leading_zeros)
                                 {
                                     if (row[6][i] == '.')
-                                        helper += ",";
+                                        amount_text += ",";
                                     else
-                                        helper += row[6][i];
+                                        amount_text += row[6][i];
                                 }
                             }
-                            if (helper == "" || helper.ToCharArray()[0] == ',')
-                                helper = "0" + helper;
+                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                                amount_text = "0" + amount_text;
 
-                            decimal pay = decimal.Parse(helper, numberformat);
+                            decimal pay = decimal.Parse(amount_text, numberformat);
                             item.Pay = pay;
                             sum_pay += pay;
 
-                            helper = "";
-                            helper2 = false;
+                            amount_text = "";
+                            past_leading_zeros = false;
 
                             for (int i = 0; i < row[5].Length; i++)
                             {
                                 if (row[5][i] != '0')
-                                    helper2 = true;
-                                if (helper2)
+                                    past_leading_zeros = true;
+                                if (past_leading_zeros)
                                 {
                                     if (row[5][i] == '.')
-                                        helper += ",";
+                                        amount_text += ",";
                                     else
-                                        helper += row[5][i];
+                                        amount_text += row[5][i];
                                 }
                             }
-                            if (helper == "" || helper.ToCharArray()[0] == ',')
-                                helper = "0" + helper;
+                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                                amount_text = "0" + amount_text;
 
-                            pay = decimal.Parse(helper, numberformat);
+                            pay = decimal.Parse(amount_text, numberformat);
                             item.RealMoney = pay;
 
-                            helper = "";
-                            helper2 = false;
+                            amount_text = "";
+                            past_leading_zeros = false;
 
                             for (int i = 0; i < row[7].Length; i++)
                             {
                                 if (row[7][i] != '0')
-                                    helper2 = true;
-                                if (helper2)
+                                    past_leading_zeros = true;
+                                if (past_leading_zeros)
                                 {
                                     if (row[7][i] == '.')
-                                        helper += ",";
+                                        amount_text += ",";
                                     else
-                                        helper += row[7][i];
+                                        amount_text += row[7][i];
                                 }
                             }
-                            if (helper == "" || helper.ToCharArray()[0] == ',')
-                                helper = "0" + helper;
+                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                                amount_text = "0" + amount_text;
 
-                            decimal withdraw = decimal.Parse(helper, numberformat);
+                            decimal withdraw = decimal.Parse(amount_text, numberformat);
                             item.Withdraw = withdraw;
                             sum_withdraw += withdraw;
 
-                            helper = "";
-                            helper2 = false;
+                            amount_text = "";
+                            past_leading_zeros = false;
 
                             for (int i = 0; i < row[9].Length; i++)
                             {
                                 if (row[9][i] != '0')
-                                    helper2 = true;
-                                if (helper2)
+                                    past_leading_zeros = true;
+                                if (past_leading_zeros)
                                 {
                                     if (row[9][i] == '.')
-                                        helper += ",";
+                                        amount_text += ",";
                                     else
-                                        helper += row[9][i];
+                                        amount_text += row[9][i];
                                 }
                             }
-                            if (helper == "" || helper.ToCharArray()[0] == ',')
-                                helper = "0" + helper;
+                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                                amount_text = "0" + amount_text;
 
-                            pay = decimal.Parse(helper, numberformat);
+                            pay = decimal.Parse(amount_text, numberformat);
                             item.FakeMoney = pay;
 
-                            helper = "";
-                            helper2 = false;
+                            amount_text = "";
+                            past_leading_zeros = false;
 
                             for (int i = 0; i < row[22].Length; i++)
                             {
                                 if (row[22][i] != '0')
-                                    helper2 = true;
-                                if (helper2)
+                                    past_leading_zeros = true;
+                                if (past_leading_zeros)
                                 {
                                     if (row[22][i] == '.')
-                                        helper += ",";
+                                        amount_text += ",";
                                     else
-                                        helper += row[22][i];
+                                        amount_text += row[22][i];
                                 }
                             }
-                            if (helper == "" || helper.ToCharArray()[0] == ',')
-                                helper = "0" + helper;
+                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                                amount_text = "0" + amount_text;
 
-                            decimal reload = decimal.Parse(helper, numberformat);
+                            decimal reload = decimal.Parse(amount_text, numberformat);
                             item.Reload = reload;
                             sum_reload += reload;
 
                             all_data_List.Add(item);
                             }
                         else
-                            flag = true;
+                            header_read = true;
                         }
                     all_data_List = all_data_List.OrderBy(o => o.TrueFullDate).ToList();
                     SearchButton(null, null);
@@ -289,7 +289,7 @@ namespace excelapp
 
         private void SearchButton(object sender, RoutedEventArgs e)
         {
-            decimal SumOK = 0;
+            decimal sum_pay = 0;
             decimal sum_withdraw = 0;
             decimal sum_pay_over_limit = 0;
             decimal sum_reload = 0;
@@ -297,27 +297,27 @@ namespace excelapp
             SumPay.Text = "0";
             SumWithdraw.Text = "0";
             SumReload.Text = "0";
-            List<DateTime> all_moths = new List<DateTime>();
+            List<DateTime> all_months = new List<DateTime>();
             try
             {
                 for (int i = 0; i < all_data_List.Count; i++)
                 {
                     DateTime? Date = new DateTime(1970, 1, 1);
                     Date = all_data_List[i].TrueDate;
-                    bool tima = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
-                    if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && tima && !all_moths.Contains(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1)))
-                        all_moths.Add(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
+                    bool in_date_range = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
+                    if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && in_date_range && !all_months.Contains(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1)))
+                        all_months.Add(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
                 }
 
-                all_moths.Sort();
+                all_months.Sort();
                 List<String> temporary_distinct_ids = all_codes_list.Distinct().ToList();
                 List<decimal> pay_limit = new List<decimal>();
                 for (int i = 0; i < temporary_distinct_ids.Count; i++)
                 {
                     pay_limit.Add(0);
                 }
-                decimal[,] lista = new decimal[temporary_distinct_ids.Count, all_moths.Count];
-                Array.Clear(lista, 0, lista.Length);
+                decimal[,] pay_by_card_and_month = new decimal[temporary_distinct_ids.Count, all_months.Count];
+                Array.Clear(pay_by_card_and_month, 0, pay_by_card_and_month.Length);
 
                 for (int i = 0; i < all_data_List.Count; i++)
                 {
@@ -325,12 +325,12 @@ namespace excelapp
                         continue;
                     DateTime? Date = new DateTime(1970, 1, 1);
                     Date = all_data_List[i].TrueDate;
-                    bool tima = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
-                    if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && tima)
+                    bool in_date_range = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
+                    if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && in_date_range)
                     {
                         var id_index = temporary_distinct_ids.IndexOf(all_data_List[i].ID);
-                        var date_index = all_moths.IndexOf(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
-                        lista[id_index, date_index] += all_data_List[i].Pay;
+                        var date_index = all_months.IndexOf(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
+                        pay_by_card_and_month[id_index, date_index] += all_data_List[i].Pay;
                         if (all_data_List[i].commandID == "10" || all_data_List[i].commandID == "11")
                         {
                             ExcelList.Items.Add(new ListItem {
@@ -361,7 +361,7 @@ namespace excelapp
                                         itemWithdraw = all_data_List[i].Withdraw.ToString(),
                                         itemReload = all_data_List[i].Reload.ToString()
                                     });
-                                SumOK += all_data_List[i].Pay;
+                                sum_pay += all_data_List[i].Pay;
                                 }
                                 else
                                 {
@@ -377,7 +377,7 @@ namespace excelapp
                                         itemWithdraw = all_data_List[i].Withdraw.ToString(),
                                         itemReload = all_data_List[i].Reload.ToString()
                                     });
-                                SumOK += pay_limit[id_index];
+                                sum_pay += pay_limit[id_index];
                                 sum_pay_over_limit += all_data_List[i].Pay-pay_limit[id_index];
                                 }
                         }
@@ -395,14 +395,14 @@ namespace excelapp
                                     itemWithdraw = all_data_List[i].Withdraw.ToString(),
                                     itemReload = all_data_List[i].Reload.ToString()
                                 });
-                            SumOK += all_data_List[i].Pay;
+                            sum_pay += all_data_List[i].Pay;
                         }
                         pay_limit[id_index] = all_data_List[i].FakeMoney;
                         sum_withdraw += all_data_List[i].Withdraw;
                         sum_reload += all_data_List[i].Reload;
                     }
                 }
-                SumPay.Text = SumOK.ToString();
+                SumPay.Text = sum_pay.ToString();
                 SumPayOverLimit.Text = sum_pay_over_limit.ToString();
                 SumWithdraw.Text = sum_withdraw.ToString();
                 SumReload.Text = sum_reload.ToString();
@@ -453,9 +453,9 @@ namespace excelapp
         {
             if ((ExcelList.SelectedItem as ListItem?).HasValue)
             {
-                string a = (ExcelList.SelectedItem as ListItem?).Value.itemID.ToString();
-                if (a != "CARD  ")
-                    CardID.Text = a;
+                string card_id = (ExcelList.SelectedItem as ListItem?).Value.itemID.ToString();
+                if (card_id != "CARD  ")
+                    CardID.Text = card_id;
             }
         }
 
@@ -474,68 +474,68 @@ namespace excelapp
         private void DateLastMonthClick(object sender, RoutedEventArgs e)
         {
             DateTime today = System.DateTime.Today;
-            DateTime firstDayOfTheMonth = new DateTime();
+            DateTime day = new DateTime();
             today = today.AddMonths(-1);
-            firstDayOfTheMonth = today;
-            while (firstDayOfTheMonth.Month == today.Month)
+            day = today;
+            while (day.Month == today.Month)
             {
-                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+                day = day.AddDays(-1);
             }
-            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
-            DateFromPicker.SelectedDate = firstDayOfTheMonth;
-            while (firstDayOfTheMonth.Month == today.Month)
+            day = day.AddDays(1);
+            DateFromPicker.SelectedDate = day;
+            while (day.Month == today.Month)
             {
-                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+                day = day.AddDays(1);
             }
-            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
-            DateToPicker.SelectedDate = firstDayOfTheMonth;
+            day = day.AddDays(-1);
+            DateToPicker.SelectedDate = day;
         }
 
         private void DateThisMonthClick(object sender, RoutedEventArgs e)
         {
             DateTime today = System.DateTime.Today;
-            DateTime firstDayOfTheMonth = new DateTime();
-            firstDayOfTheMonth = today;
-            while (firstDayOfTheMonth.Month == today.Month)
+            DateTime day = new DateTime();
+            day = today;
+            while (day.Month == today.Month)
             {
-                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+                day = day.AddDays(-1);
             }
-            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
-            DateFromPicker.SelectedDate = firstDayOfTheMonth;
-            firstDayOfTheMonth = today;
-            while (firstDayOfTheMonth.Month == today.Month)
+            day = day.AddDays(1);
+            DateFromPicker.SelectedDate = day;
+            day = today;
+            while (day.Month == today.Month)
             {
-                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+                day = day.AddDays(1);
             }
-            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
-            DateToPicker.SelectedDate = firstDayOfTheMonth;
+            day = day.AddDays(-1);
+            DateToPicker.SelectedDate = day;
         }
 
         private void DateThisYearClick(object sender, RoutedEventArgs e)
         {
             DateTime today = System.DateTime.Today;
-            DateTime firstDayOfTheMonth = new DateTime();
-            firstDayOfTheMonth = today;
-            while (firstDayOfTheMonth.Year == today.Year)
+            DateTime day = new DateTime();
+            day = today;
+            while (day.Year == today.Year)
             {
-                firstDayOfTheMonth = firstDayOfTheMonth.AddMonths(-1);
+                day = day.AddMonths(-1);
             }
-            firstDayOfTheMonth = firstDayOfTheMonth.AddMonths(1);
-            today = firstDayOfTheMonth;
-            while (firstDayOfTheMonth.Month == today.Month)
+            day = day.AddMonths(1);
+            today = day;
+            while (day.Month == today.Month)
             {
-                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
+                day = day.AddDays(-1);
             }
-            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
-            DateFromPicker.SelectedDate = firstDayOfTheMonth;
+            day = day.AddDays(1);
+            DateFromPicker.SelectedDate = day;
             today = today.AddMonths(11);
-            firstDayOfTheMonth = today;
-            while (firstDayOfTheMonth.Month == today.Month)
+            day = today;
+            while (day.Month == today.Month)
             {
-                firstDayOfTheMonth = firstDayOfTheMonth.AddDays(1);
+                day = day.AddDays(1);
             }
-            firstDayOfTheMonth = firstDayOfTheMonth.AddDays(-1);
-            DateToPicker.SelectedDate = firstDayOfTheMonth;
+            day = day.AddDays(-1);
+            DateToPicker.SelectedDate = day;
         }
         private void Backup_Button(object sender, RoutedEventArgs e)
         {
