@@ -44,13 +44,13 @@ namespace excelapp
                 Directories.Sort();
                 for (int i = 0; i < Directories.Count; i++)
                 {
-                    if(Directories[i].ToCharArray()[0] != '.')
+                    if(Directories[i][0] != '.')
                         Operator_Code.Items.Add(Directories[i]);
                 }
             }
-            catch (WebException e) //Operation cannot be actionned - network cable unplugged
+            catch (WebException) //Operation cannot be actionned - network cable unplugged
             {
-                MessageBoxResult result = System.Windows.MessageBox.Show("Wymagane połączenie z Internetem!", "Uwaga", MessageBoxButton.OK);
+                System.Windows.MessageBox.Show("Wymagane połączenie z Internetem!", "Uwaga", MessageBoxButton.OK);
             }
         }
 
@@ -140,7 +140,7 @@ namespace excelapp
                     }
                     catch (System.UnauthorizedAccessException)
                     {
-                        MessageBoxResult result = System.Windows.MessageBox.Show("Błędna ścieżka dostępu do pliku.", "Niepowodzenie", MessageBoxButton.OK);
+                        System.Windows.MessageBox.Show("Błędna ścieżka dostępu do pliku.", "Niepowodzenie", MessageBoxButton.OK);
                         return;
                     }
 
@@ -178,9 +178,7 @@ namespace excelapp
                                 mail.Subject = "Dorlatro Backup";
                                 mail.Body = "E-mail wygenerowano automatycznie, nie odpowiadaj na niego.";
 
-                                System.Net.Mail.Attachment attachment;
-                                attachment = new System.Net.Mail.Attachment(filezip);
-                                mail.Attachments.Add(attachment);
+                                mail.Attachments.Add(new System.Net.Mail.Attachment(filezip));
 
                                 SmtpServer.Port = 587;
                                 SmtpServer.Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["SmtpUser"], ConfigurationManager.AppSettings["SmtpPassword"]);
@@ -194,7 +192,7 @@ namespace excelapp
 
                         if (results[0] == conditions[0] && results[1] == conditions[1] && results[2] == conditions[2])
                         {
-                            MessageBoxResult result = System.Windows.MessageBox.Show("Wykonano!", "Potwierdzenie", MessageBoxButton.OK);
+                            System.Windows.MessageBox.Show("Wykonano!", "Potwierdzenie", MessageBoxButton.OK);
                         }
                         else
                         {
@@ -205,10 +203,10 @@ namespace excelapp
                                 list += "\n -własny FTP";
                             if (results[2] != conditions[2])
                                 list += "\n -e-mail";
-                            MessageBoxResult result = System.Windows.MessageBox.Show("Nie udało się wykonać:" + list, "Niepowodzenie", MessageBoxButton.OK);
+                            System.Windows.MessageBox.Show("Nie udało się wykonać:" + list, "Niepowodzenie", MessageBoxButton.OK);
                         }
                     }
-                    catch (WebException e1) //Operation cannot be actionned - network cable unplugged
+                    catch (WebException) //Operation cannot be actionned - network cable unplugged
                     {
                         string list = "";
                         if (results[0] != conditions[0])
@@ -217,7 +215,7 @@ namespace excelapp
                             list += "\n -własny FTP";
                         if (results[2] != conditions[2])
                             list += "\n -e-mail";
-                        MessageBoxResult result = System.Windows.MessageBox.Show("Nie udało się wykonać:" + list, "Niepowodzenie", MessageBoxButton.OK);
+                        System.Windows.MessageBox.Show("Nie udało się wykonać:" + list, "Niepowodzenie", MessageBoxButton.OK);
                     }
                     catch(Exception e2) when (e2 is FormatException || e2 is System.Net.Mail.SmtpException)//invalid email format or SMTP error
                     {
@@ -228,7 +226,7 @@ namespace excelapp
                             list += "\n -własny FTP";
                         if (results[2] != conditions[2])
                             list += "\n -e-mail";
-                        MessageBoxResult result = System.Windows.MessageBox.Show("Nie udało się wykonać:" + list, "Niepowodzenie", MessageBoxButton.OK);
+                        System.Windows.MessageBox.Show("Nie udało się wykonać:" + list, "Niepowodzenie", MessageBoxButton.OK);
                     }
 
                     System.IO.File.Delete(filezip);
@@ -261,12 +259,12 @@ namespace excelapp
                     string subDirLine = streamReader.ReadLine();
                     while (!string.IsNullOrEmpty(subDirLine))
                     {
-                        if(subDirLine.ToCharArray()[0] != '.')
+                        if(subDirLine[0] != '.')
                             Client.Items.Add(subDirLine);
                         subDirLine = streamReader.ReadLine();
                     }
                 }
-                catch(WebException e1) //Operation cannot be actionned - network cable unplugged
+                catch(WebException) //Operation cannot be actionned - network cable unplugged
                 {
                     DialogManager.ShowMessageAsync(this, "Niepowodzenie", "Nie udało się wykonać polecenia!");
                 }

@@ -14,7 +14,7 @@ namespace excelapp
     /// </summary>
     public partial class Interpreter : MetroWindow, INotifyPropertyChanged
     {
-        VistaFolderBrowserDialog openFileDialog1;
+        VistaFolderBrowserDialog folderBrowserDialog;
         public Interpreter()
         {
             InitializeComponent();
@@ -30,13 +30,12 @@ namespace excelapp
         //Funkcja ma za cel złączyć pliki w folderach rodziców
         private void SingleMerge(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.SaveFileDialog SaveFileDialog = new Microsoft.Win32.SaveFileDialog();
-            openFileDialog1 = new VistaFolderBrowserDialog();
-            bool? dialogResult = openFileDialog1.ShowDialog();
+            folderBrowserDialog = new VistaFolderBrowserDialog();
+            bool? dialogResult = folderBrowserDialog.ShowDialog();
             Activate();
             if (dialogResult == true)
             {
-                SaveFileDialog = new Microsoft.Win32.SaveFileDialog();
+                Microsoft.Win32.SaveFileDialog SaveFileDialog = new Microsoft.Win32.SaveFileDialog();
                 SaveFileDialog.Filter = "Comma-separated values (.csv)|*.csv|All Files (*.*)|*.*";
                 dialogResult = SaveFileDialog.ShowDialog();
                 Activate();
@@ -44,8 +43,8 @@ namespace excelapp
                 {
                     bool first = false;
                     //Dla folderów targetu
-                    DirectoryInfo target_folders = new DirectoryInfo(openFileDialog1.SelectedPath);
-                    using (StreamWriter output_file = new StreamWriter(SaveFileDialog.FileName.ToString()))
+                    DirectoryInfo target_folders = new DirectoryInfo(folderBrowserDialog.SelectedPath);
+                    using (StreamWriter output_file = new StreamWriter(SaveFileDialog.FileName))
                     {
                         foreach (DirectoryInfo sub_folder in target_folders.GetDirectories())
                         {
@@ -76,7 +75,6 @@ namespace excelapp
         //Funkcja ma za cel złączyć pliki wybrane przez użytkownika
         private void MultiMerge(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.SaveFileDialog SaveFileDialog = new Microsoft.Win32.SaveFileDialog();
             Microsoft.Win32.OpenFileDialog OpenFileDialog = new Microsoft.Win32.OpenFileDialog();
 
             OpenFileDialog.Multiselect = true;
@@ -85,7 +83,7 @@ namespace excelapp
             Activate();
             if (dialogResult == true)
             {
-                SaveFileDialog = new Microsoft.Win32.SaveFileDialog();
+                Microsoft.Win32.SaveFileDialog SaveFileDialog = new Microsoft.Win32.SaveFileDialog();
                 SaveFileDialog.Filter = "Comma-separated values (.csv)|*.csv|All Files (*.*)|*.*";
                 dialogResult = SaveFileDialog.ShowDialog();
                 Activate();
@@ -93,7 +91,7 @@ namespace excelapp
                 {
                     bool first = false;
                     //Dla plików do zintegrowania
-                    using (StreamWriter output_file = new StreamWriter(SaveFileDialog.FileName.ToString()))
+                    using (StreamWriter output_file = new StreamWriter(SaveFileDialog.FileName))
                     {
                         for (int i = 0; i < OpenFileDialog.FileNames.Length; i++)
                         {

@@ -146,15 +146,15 @@ namespace excelapp
                         List<string> row = line.Split(';').ToList();
                         if (header_read)
                         {
-                            all_codes_list.Add(row[0].ToString());
+                            all_codes_list.Add(row[0]);
                             Csv_Data item = default(Csv_Data);
-                            item.ID = row[0].ToString();
+                            item.ID = row[0];
                             item.IDDorlatro = "";
-                            item.Date = row[2].ToString();
-                            item.TrueDate = new DateTime(Int32.Parse(row[2].ToCharArray()[6].ToString() + row[2].ToCharArray()[7].ToString() + row[2].ToCharArray()[8].ToString() + row[2].ToCharArray()[9].ToString()), Int32.Parse(row[2].ToCharArray()[3].ToString() + row[2].ToCharArray()[4].ToString()), Int32.Parse(row[2].ToCharArray()[0].ToString() + row[2].ToCharArray()[1].ToString()));
-                            item.TrueFullDate = new DateTime(Int32.Parse(row[2].ToCharArray()[6].ToString() + row[2].ToCharArray()[7].ToString() + row[2].ToCharArray()[8].ToString() + row[2].ToCharArray()[9].ToString()), Int32.Parse(row[2].ToCharArray()[3].ToString() + row[2].ToCharArray()[4].ToString()), Int32.Parse(row[2].ToCharArray()[0].ToString() + row[2].ToCharArray()[1].ToString()), Int32.Parse(row[2].ToCharArray()[11].ToString() + row[2].ToCharArray()[12].ToString()), Int32.Parse(row[2].ToCharArray()[14].ToString() + row[2].ToCharArray()[15].ToString()),0);
+                            item.Date = row[2];
+                            item.TrueDate = new DateTime(Int32.Parse(row[2][6].ToString() + row[2][7].ToString() + row[2][8].ToString() + row[2][9].ToString()), Int32.Parse(row[2][3].ToString() + row[2][4].ToString()), Int32.Parse(row[2][0].ToString() + row[2][1].ToString()));
+                            item.TrueFullDate = new DateTime(Int32.Parse(row[2][6].ToString() + row[2][7].ToString() + row[2][8].ToString() + row[2][9].ToString()), Int32.Parse(row[2][3].ToString() + row[2][4].ToString()), Int32.Parse(row[2][0].ToString() + row[2][1].ToString()), Int32.Parse(row[2][11].ToString() + row[2][12].ToString()), Int32.Parse(row[2][14].ToString() + row[2][15].ToString()),0);
                             item.Category = Convert.ToInt16(row[1]);
-                            item.commandID = row[4].ToString();
+                            item.commandID = row[4];
                             string amount_text = "";
                             bool past_leading_zeros = false;
 
@@ -170,7 +170,7 @@ namespace excelapp
                                         amount_text += row[6][i];
                                 }
                             }
-                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                            if (amount_text == "" || amount_text[0] == ',')
                                 amount_text = "0" + amount_text;
 
                             decimal pay = decimal.Parse(amount_text, numberformat);
@@ -192,11 +192,10 @@ namespace excelapp
                                         amount_text += row[5][i];
                                 }
                             }
-                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                            if (amount_text == "" || amount_text[0] == ',')
                                 amount_text = "0" + amount_text;
 
-                            pay = decimal.Parse(amount_text, numberformat);
-                            item.RealMoney = pay;
+                            item.RealMoney = decimal.Parse(amount_text, numberformat);
 
                             amount_text = "";
                             past_leading_zeros = false;
@@ -213,7 +212,7 @@ namespace excelapp
                                         amount_text += row[7][i];
                                 }
                             }
-                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                            if (amount_text == "" || amount_text[0] == ',')
                                 amount_text = "0" + amount_text;
 
                             decimal withdraw = decimal.Parse(amount_text, numberformat);
@@ -235,11 +234,10 @@ namespace excelapp
                                         amount_text += row[9][i];
                                 }
                             }
-                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                            if (amount_text == "" || amount_text[0] == ',')
                                 amount_text = "0" + amount_text;
 
-                            pay = decimal.Parse(amount_text, numberformat);
-                            item.FakeMoney = pay;
+                            item.FakeMoney = decimal.Parse(amount_text, numberformat);
 
                             amount_text = "";
                             past_leading_zeros = false;
@@ -256,7 +254,7 @@ namespace excelapp
                                         amount_text += row[22][i];
                                 }
                             }
-                            if (amount_text == "" || amount_text.ToCharArray()[0] == ',')
+                            if (amount_text == "" || amount_text[0] == ',')
                                 amount_text = "0" + amount_text;
 
                             decimal reload = decimal.Parse(amount_text, numberformat);
@@ -302,8 +300,7 @@ namespace excelapp
             {
                 for (int i = 0; i < all_data_List.Count; i++)
                 {
-                    DateTime? Date = new DateTime(1970, 1, 1);
-                    Date = all_data_List[i].TrueDate;
+                    DateTime Date = all_data_List[i].TrueDate;
                     bool in_date_range = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
                     if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && in_date_range && !all_months.Contains(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1)))
                         all_months.Add(new DateTime(all_data_List[i].TrueDate.Year, all_data_List[i].TrueDate.Month, 1));
@@ -323,8 +320,7 @@ namespace excelapp
                 {
                     if (all_data_List[i].ID == ServiceCard.Text)
                         continue;
-                    DateTime? Date = new DateTime(1970, 1, 1);
-                    Date = all_data_List[i].TrueDate;
+                    DateTime Date = all_data_List[i].TrueDate;
                     bool in_date_range = (DateFromPicker.SelectedDate == null || Date > DateFromPicker.SelectedDate.Value.AddDays(-1)) && (DateToPicker.SelectedDate == null || Date < DateToPicker.SelectedDate.Value.AddDays(1));
                     if (((CardID.Text == all_data_List[i].ID || CardID.Text == "Kod karty") || CardID.Text == "") && in_date_range)
                     {
@@ -453,7 +449,7 @@ namespace excelapp
         {
             if ((ExcelList.SelectedItem as ListItem?).HasValue)
             {
-                string card_id = (ExcelList.SelectedItem as ListItem?).Value.itemID.ToString();
+                string card_id = (ExcelList.SelectedItem as ListItem?).Value.itemID;
                 if (card_id != "CARD  ")
                     CardID.Text = card_id;
             }
@@ -474,9 +470,8 @@ namespace excelapp
         private void DateLastMonthClick(object sender, RoutedEventArgs e)
         {
             DateTime today = System.DateTime.Today;
-            DateTime day = new DateTime();
             today = today.AddMonths(-1);
-            day = today;
+            DateTime day = today;
             while (day.Month == today.Month)
             {
                 day = day.AddDays(-1);
@@ -494,8 +489,7 @@ namespace excelapp
         private void DateThisMonthClick(object sender, RoutedEventArgs e)
         {
             DateTime today = System.DateTime.Today;
-            DateTime day = new DateTime();
-            day = today;
+            DateTime day = today;
             while (day.Month == today.Month)
             {
                 day = day.AddDays(-1);
@@ -514,8 +508,7 @@ namespace excelapp
         private void DateThisYearClick(object sender, RoutedEventArgs e)
         {
             DateTime today = System.DateTime.Today;
-            DateTime day = new DateTime();
-            day = today;
+            DateTime day = today;
             while (day.Year == today.Year)
             {
                 day = day.AddMonths(-1);
